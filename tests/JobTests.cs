@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using MimeKit;
+using netDumbster.smtp;
+using Pelvirio.ApplicationFramework.Shared.Helpers;
+using Xunit;
+
+namespace LorviNix.Tests
+{
+    /// <summary>
+    /// Each job run as the program's start runs it, on an itinerary file the test writes.
+    /// </summary>
+    public class JobTests
+    {
+        private static string WriteItinerary(int smtpPort)
+        {
+            string folder = Directory.CreateTempSubdirectory("LorviNixTests").FullName;
+            File.WriteAllText(Path.Combine(folder, "itinerary.pdf"), "%PDF-1.4");
+            File.WriteAllText(Path.Combine(folder, "flight.ics"), "BEGIN:VCALENDAR\r\nEND:VCALENDAR\r\n");
+            string path = Path.Combine(folder, "itinerary.xml");
+            File.WriteAllText(path, @"<ItineraryEmail>
+  <SMTP>
+    <FromAddress>bookings@example.com</FromAddress>
+    <SMTPServerAddress>127.0.0.1</SMTPServerAddress>
+    <SMTPPort>PORT</SMTPPort>
+  </SMTP>
+  <Template>
+    <EmailSubjectTemplate>Itinerary
+{{ PNR }}</EmailSubjectTemplate>
+    <EmailTemplate><![CDATA[<p>{{ EmailHeader }}</p><p>{{ Name }}</p><p>{{ EmailFooter }}</p>]]></EmailTemplate>
+    <EmailAttachmentFileNameTemplate>Trip-{{ PNR }}</EmailAttachmentFileNameTemplate>
+  </Template>
+  <FromEmail>agent@example.com</FromEmail>
+  <CCEmail>office@example.com; boss@example.com</CCEmail>
+  <EmailHeader>Hello</EmailHeader>
+  <EmailFooter>Goodbye</EmailFooter>
+  <Email>jane@example.com</Email>
+  <Email Selected=""false"">john@example.com</Email>
+  <Data><PNR>ABC123</PNR><Name>Jane Smith</Name></Data>
+  <Pdf>itinerary.pdf</Pdf>
+  <Ics>flight.ics</Ics>
+</ItineraryEmail>".Replace("PORT", smtpPort.ToString()));
+            return path;
+        }
+
+        private static void AssertItinerary(MimeMessage message, string from)
+        {
+            Assert.Equal("ItineraryABC123", message.Subject);
+            Assert.Equal(from, message.From.Mailboxes.Single().Address);
+            Assert.Equal(new[] { "jane@example.com" }, message.To.Mailboxes.Select(m => m.Address));
+            Assert.Equal(new[] { "office@example.com", "boss@example.com" }, message.Cc.Mailboxes.Select(m => m.Address));
+            Assert.Equal("<p>Hello</p><p>Jane Smith</p><p>Goodbye</p>", message.HtmlBody);
+            Assert.Equal(new[] { "Trip-ABC123.pdf", "flight.ics" }, message.Attachments.Select(a => ((MimePart)a).FileName));
+        }
+
+        [Fact]
+        public void SmtpSendsTheItinerary()
+        {
+            using (var server = Configuration.Configure().WithRandomPort().Build())
+            {
+                Assert.Equal(0, Program.Main(new[] { "smtp", WriteItinerary(server.Configuration.Port) }));
+
+                var received = server.ReceivedEmail.Single();
+                AssertItinerary(MimeMessage.Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(received.Data))), "agent@example.com");
+            }
+        }
+
+        [Fact]
+        public void OutlookNewWritesAnUnsentDraftAndOpensIt()
+        {
+            string stubs = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs"));
+            Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+
+            Assert.Equal(0, Program.Main(new[] { "outlook-new", WriteItinerary(25) }));
+
+            var draft = new DirectoryInfo(FilePathUtils.TempFolderPath).GetFiles("*.eml").OrderByDescending(f => f.LastWriteTime).First();
+            Assert.Equal("X-Unsent: 1", File.ReadLines(draft.FullName).First());
+            AssertItinerary(MimeMessage.Load(draft.FullName), "agent@example.com");
+        }
+    }
+}
