@@ -13,7 +13,7 @@ namespace LorviNix.Tests
     /// </summary>
     public class JobTests
     {
-        private static string WriteItinerary(int smtpPort)
+        private static string WriteItinerary(int smtpPort, string attachmentNameTemplate = "Trip-{{ PNR }}", string displayOptions = "")
         {
             string folder = Directory.CreateTempSubdirectory("LorviNixTests").FullName;
             File.WriteAllText(Path.Combine(folder, "itinerary.pdf"), "%PDF-1.4");
@@ -29,7 +29,8 @@ namespace LorviNix.Tests
     <EmailSubjectTemplate>Itinerary
 {{ PNR }}</EmailSubjectTemplate>
     <EmailTemplate><![CDATA[<p>{{ EmailHeader }}</p><p>{{ Name }}</p><p>{{ EmailFooter }}</p>]]></EmailTemplate>
-    <EmailAttachmentFileNameTemplate>Trip-{{ PNR }}</EmailAttachmentFileNameTemplate>
+    <EmailAttachmentFileNameTemplate>NAME</EmailAttachmentFileNameTemplate>
+    <DisplayOptions>OPTIONS</DisplayOptions>
   </Template>
   <FromEmail>agent@example.com</FromEmail>
   <CCEmail>office@example.com; boss@example.com</CCEmail>
@@ -40,43 +41,52 @@ namespace LorviNix.Tests
   <Data><PNR>ABC123</PNR><Name>Jane Smith</Name></Data>
   <Pdf>itinerary.pdf</Pdf>
   <Ics>flight.ics</Ics>
-</ItineraryEmail>".Replace("PORT", smtpPort.ToString()));
+</ItineraryEmail>".Replace("PORT", smtpPort.ToString()).Replace("NAME", attachmentNameTemplate).Replace("OPTIONS", displayOptions));
             return path;
         }
 
-        private static void AssertItinerary(MimeMessage message, string from)
+        private static void AssertItinerary(MimeMessage message, string from, string pdfName)
         {
             Assert.Equal("ItineraryABC123", message.Subject);
             Assert.Equal(from, message.From.Mailboxes.Single().Address);
             Assert.Equal(new[] { "jane@example.com" }, message.To.Mailboxes.Select(m => m.Address));
             Assert.Equal(new[] { "office@example.com", "boss@example.com" }, message.Cc.Mailboxes.Select(m => m.Address));
             Assert.Equal("<p>Hello</p><p>Jane Smith</p><p>Goodbye</p>", message.HtmlBody);
-            Assert.Equal(new[] { "Trip-ABC123.pdf", "flight.ics" }, message.Attachments.Select(a => ((MimePart)a).FileName));
+            Assert.Equal(new[] { pdfName, "flight.ics" }, message.Attachments.Select(a => ((MimePart)a).FileName));
         }
 
-        [Fact]
-        public void SmtpSendsTheItinerary()
+        /// <summary>
+        /// A name that ends in ".pdf" in any case keeps its name.
+        /// </summary>
+        [Theory]
+        [InlineData("Trip-{{ PNR }}", "Trip-ABC123.pdf")]
+        [InlineData("Trip-{{ PNR }}.PDF", "Trip-ABC123.PDF")]
+        public void SmtpSendsTheItinerary(string attachmentNameTemplate, string pdfName)
         {
             using (var server = Configuration.Configure().WithRandomPort().Build())
             {
-                Assert.Equal(0, Program.Main(new[] { "smtp", WriteItinerary(server.Configuration.Port) }));
+                Assert.Equal(0, Program.Main(new[] { "smtp", WriteItinerary(server.Configuration.Port, attachmentNameTemplate) }));
 
                 var received = server.ReceivedEmail.Single();
-                AssertItinerary(MimeMessage.Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(received.Data))), "agent@example.com");
+                AssertItinerary(MimeMessage.Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(received.Data))), "agent@example.com", pdfName);
             }
         }
 
+        /// <summary>
+        /// A hidden From field is ignored even when a value was entered: the SMTP settings' From is
+        /// used. (One draft a process: the attachments keep their temp files open.)
+        /// </summary>
         [Fact]
         public void OutlookNewWritesAnUnsentDraftAndOpensIt()
         {
             string stubs = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs"));
             Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 
-            Assert.Equal(0, Program.Main(new[] { "outlook-new", WriteItinerary(25) }));
+            Assert.Equal(0, Program.Main(new[] { "outlook-new", WriteItinerary(25, displayOptions: "<EmailFromVisible>false</EmailFromVisible>") }));
 
             var draft = new DirectoryInfo(FilePathUtils.TempFolderPath).GetFiles("*.eml").OrderByDescending(f => f.LastWriteTime).First();
             Assert.Equal("X-Unsent: 1", File.ReadLines(draft.FullName).First());
-            AssertItinerary(MimeMessage.Load(draft.FullName), "agent@example.com");
+            AssertItinerary(MimeMessage.Load(draft.FullName), "bookings@example.com", "Trip-ABC123.pdf");
         }
     }
 }

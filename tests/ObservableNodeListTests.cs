@@ -9,6 +9,7 @@ namespace LorviNix.Tests
         [InlineData("A,B", "A", true, "B", true)]
         [InlineData("B", "A", false, "B", true)]
         [InlineData("", "A", false, "B", false)]
+        [InlineData("A,B,", "A", true, "B,", true)]
         public void JoinsTheSelectedShortTitles(string expected, string first, bool firstSelected, string second, bool secondSelected)
         {
             var list = new ObservableNodeList

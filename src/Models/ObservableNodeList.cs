@@ -26,8 +26,8 @@ namespace LorviNix.Models
                 }
             }
 
-            // TrimEnd removes every trailing comma, including any at the end of the last title.
-            return sb.ToString().TrimEnd(',');
+            // Only the separator after the last title goes.
+            return sb.Length == 0 ? string.Empty : sb.ToString(0, sb.Length - 1);
         }
     }
 }

@@ -363,9 +363,9 @@ namespace LorviNix.Utilities
                 string emailSubject = GenerateEmailSubject(model, dataDictionary);
 
                 var mailMessage = new MailMessage();
-                // FromEmail is used here regardless of the display options, so a null or empty
-                // value throws before any file is written.
-                mailMessage.From = new MailAddress(model.FromEmail);
+                // The model's From address is used only when the template shows the From field and a
+                // value was entered; otherwise the SMTP settings address is used.
+                mailMessage.From = model.SelectedTemplateDefinition.DisplayOptions.EmailFromVisible && !string.IsNullOrEmpty(model.FromEmail) ? new MailAddress(model.FromEmail) : new MailAddress(model.SMTPSettings.FromEmailAddress);
                 mailMessage.Subject = emailSubject;
                 mailMessage.IsBodyHtml = true;
                 mailMessage.Body = email;
@@ -519,8 +519,7 @@ namespace LorviNix.Utilities
         private static string GetPDFName(ItineraryGenerateOptions model, Dictionary<string, object> dataDictionary)
         {
             var pdfName = TemplateGenerator.Generate(dataDictionary, model.SelectedTemplateDefinition.EmailAttachmentFileNameTemplate).Replace("\n", "").Replace("\t", "");
-            // This check is case-sensitive: "Trip.PDF" becomes "Trip.PDF.pdf".
-            if (!pdfName.EndsWith(".pdf"))
+            if (!pdfName.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase))
             {
                 pdfName += ".pdf";
             }
