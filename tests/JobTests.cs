@@ -13,7 +13,7 @@ namespace LorviNix.Tests
     /// </summary>
     public class JobTests
     {
-        private static string WriteItinerary(int smtpPort, string attachmentNameTemplate = "Trip-{{ PNR }}", string displayOptions = "")
+        private static string WriteItinerary(int smtpPort, string attachmentNameTemplate = "Trip-{{ PNR }}", string displayOptions = "", string bcc = "")
         {
             string folder = Directory.CreateTempSubdirectory("LorviNixTests").FullName;
             File.WriteAllText(Path.Combine(folder, "itinerary.pdf"), "%PDF-1.4");
@@ -22,6 +22,7 @@ namespace LorviNix.Tests
             File.WriteAllText(path, @"<ItineraryEmail>
   <SMTP>
     <FromAddress>bookings@example.com</FromAddress>
+    <BccAddress>archive@example.com</BccAddress>
     <SMTPServerAddress>127.0.0.1</SMTPServerAddress>
     <SMTPPort>PORT</SMTPPort>
   </SMTP>
@@ -41,7 +42,8 @@ namespace LorviNix.Tests
   <Data><PNR>ABC123</PNR><Name>Jane Smith</Name></Data>
   <Pdf>itinerary.pdf</Pdf>
   <Ics>flight.ics</Ics>
-</ItineraryEmail>".Replace("PORT", smtpPort.ToString()).Replace("NAME", attachmentNameTemplate).Replace("OPTIONS", displayOptions));
+  BCC
+</ItineraryEmail>".Replace("PORT", smtpPort.ToString()).Replace("BCC", bcc).Replace("NAME", attachmentNameTemplate).Replace("OPTIONS", displayOptions));
             return path;
         }
 
@@ -70,6 +72,35 @@ namespace LorviNix.Tests
                 var received = server.ReceivedEmail.Single();
                 AssertItinerary(MimeMessage.Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(received.Data))), "agent@example.com", pdfName);
             }
+        }
+
+        /// <summary>
+        /// A filled-in BCC gets the settings' BCC too in TAG mode only; a hidden or empty one is
+        /// replaced by the settings' BCC.
+        /// </summary>
+        [Theory]
+        [InlineData("", "<BCCEmail>bcc@example.com</BCCEmail><TAGMode>true</TAGMode>", "bcc@example.com archive@example.com")]
+        [InlineData("", "<BCCEmail>bcc@example.com</BCCEmail>", "bcc@example.com")]
+        [InlineData("<EmailBCCVisible>false</EmailBCCVisible>", "<BCCEmail>bcc@example.com</BCCEmail><TAGMode>true</TAGMode>", "archive@example.com")]
+        public void SmtpBlindCopiesFollowTheTagRules(string displayOptions, string bcc, string blindCopies)
+        {
+            using (var server = Configuration.Configure().WithRandomPort().Build())
+            {
+                Assert.Equal(0, Program.Main(new[] { "smtp", WriteItinerary(server.Configuration.Port, displayOptions: displayOptions, bcc: bcc) }));
+
+                Assert.Equal(blindCopies, string.Join(" ", server.ReceivedEmail.Single().BccAddresses.Select(a => a.Address)));
+            }
+        }
+
+        /// <summary>
+        /// Linux has no COM, so classic Outlook ends with the error; an unknown method gets the usage.
+        /// </summary>
+        [Theory]
+        [InlineData("outlook-send", 1)]
+        [InlineData("fax", 2)]
+        public void ClassicOutlookOrAnUnknownMethodEndsWithAnError(string method, int exitCode)
+        {
+            Assert.Equal(exitCode, Program.Main(new[] { method, WriteItinerary(25) }));
         }
 
         /// <summary>
