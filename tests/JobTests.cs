@@ -76,11 +76,12 @@ namespace LorviNix.Tests
 
         /// <summary>
         /// A filled-in BCC gets the settings' BCC too in TAG mode only; a hidden or empty one is
-        /// replaced by the settings' BCC.
+        /// replaced by the settings' BCC. A list that ends with a separator adds no empty address.
         /// </summary>
         [Theory]
         [InlineData("", "<BCCEmail>bcc@example.com</BCCEmail><TAGMode>true</TAGMode>", "bcc@example.com archive@example.com")]
         [InlineData("", "<BCCEmail>bcc@example.com</BCCEmail>", "bcc@example.com")]
+        [InlineData("", "<BCCEmail>bcc@example.com;</BCCEmail>", "bcc@example.com")]
         [InlineData("<EmailBCCVisible>false</EmailBCCVisible>", "<BCCEmail>bcc@example.com</BCCEmail><TAGMode>true</TAGMode>", "archive@example.com")]
         public void SmtpBlindCopiesFollowTheTagRules(string displayOptions, string bcc, string blindCopies)
         {
@@ -105,7 +106,7 @@ namespace LorviNix.Tests
 
         /// <summary>
         /// A hidden From field is ignored even when a value was entered: the SMTP settings' From is
-        /// used. (One draft a process: the attachments keep their temp files open.)
+        /// used. A second draft with the same attachment names follows the first.
         /// </summary>
         [Fact]
         public void OutlookNewWritesAnUnsentDraftAndOpensIt()
@@ -113,7 +114,9 @@ namespace LorviNix.Tests
             string stubs = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs"));
             Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 
-            Assert.Equal(0, Program.Main(new[] { "outlook-new", WriteItinerary(25, displayOptions: "<EmailFromVisible>false</EmailFromVisible>") }));
+            string itinerary = WriteItinerary(25, displayOptions: "<EmailFromVisible>false</EmailFromVisible>");
+            Assert.Equal(0, Program.Main(new[] { "outlook-new", itinerary }));
+            Assert.Equal(0, Program.Main(new[] { "outlook-new", itinerary }));
 
             var draft = new DirectoryInfo(FilePathUtils.TempFolderPath).GetFiles("*.eml").OrderByDescending(f => f.LastWriteTime).First();
             Assert.Equal("X-Unsent: 1", File.ReadLines(draft.FullName).First());

@@ -73,14 +73,14 @@ namespace LorviNix.Utilities
                 if (model.SelectedTemplateDefinition.DisplayOptions.EmailCCVisible && !string.IsNullOrEmpty(model.CCEmail))
                 {
                     _log.Information("Email - CC Email: {Email}", model.CCEmail);
-                    message.CC.Add(model.CCEmail.Replace(";", ","));
+                    message.CC.Add(string.Join(",", model.CCEmail.Replace(";", ",").Split(',').Where(a => !string.IsNullOrWhiteSpace(a))));
                 }
 
                 // BCC Emails
                 if (model.SelectedTemplateDefinition.DisplayOptions.EmailBCCVisible && !string.IsNullOrEmpty(model.BCCEmail))
                 {
                     _log.Information("Email - BCC Email: {Email}", model.BCCEmail);
-                    message.Bcc.Add(model.BCCEmail.Replace(";", ","));
+                    message.Bcc.Add(string.Join(",", model.BCCEmail.Replace(";", ",").Split(',').Where(a => !string.IsNullOrWhiteSpace(a))));
                     // If in Tag Mode add the hard coded BCC address from XML Config file to the mail item
                     if (model.TAGMode)
                     {
@@ -104,7 +104,7 @@ namespace LorviNix.Utilities
                 message.IsBodyHtml = true;
 
                 _log.Information("Email - Create SMTP Client");
-                var smtpClient = new SmtpClient
+                using var smtpClient = new SmtpClient
                 {
                     Host = model.SMTPSettings.SMTPHost,
                     EnableSsl = model.SMTPSettings.SMTPUseSSL,
@@ -217,7 +217,7 @@ namespace LorviNix.Utilities
                     _log.Information("Outlook - CC Email: {Email}", model.CCEmail);
                     // An Outlook recipient holds a single address, so the CC list is split on both
                     // separators and each part trimmed.
-                    foreach (var ccAddress in model.CCEmail.Replace(';', ',').Split(new []{','}))
+                    foreach (var ccAddress in model.CCEmail.Replace(';', ',').Split(new []{','}, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                     {
                         Recipient newRecipient = recipients.Add(ccAddress.Trim());
                         newRecipient.Type = (int)OlMailRecipientType.olCC;
@@ -230,7 +230,7 @@ namespace LorviNix.Utilities
                     && !string.IsNullOrEmpty(model.BCCEmail))
                 {
                     _log.Information("Outlook - BCC Email: {Email}", model.BCCEmail);
-                    foreach (var bccAddress in model.BCCEmail.Replace(';', ',').Split(new []{','}))
+                    foreach (var bccAddress in model.BCCEmail.Replace(';', ',').Split(new []{','}, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                     {
                         Recipient newRecipient = recipients.Add(bccAddress.Trim());
                         newRecipient.Type = (int)OlMailRecipientType.olBCC;
@@ -252,7 +252,7 @@ namespace LorviNix.Utilities
                         _log.Information("Outlook - BCC Email from SMTP Settings: {Email}", model.SMTPSettings.BccEmailAddress);
                         // The configured BCC may also hold several addresses, so it is split here
                         // the same way as CC.
-                        foreach (var bccAddress in model.SMTPSettings.BccEmailAddress.Replace(';', ',').Split(new []{','}))
+                        foreach (var bccAddress in model.SMTPSettings.BccEmailAddress.Replace(';', ',').Split(new []{','}, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                         {
                             Recipient newRecipient = recipients.Add(bccAddress.Trim());
                             newRecipient.Type = (int)OlMailRecipientType.olBCC;
@@ -362,7 +362,7 @@ namespace LorviNix.Utilities
                 string email = GenerateEmailTemplate(model, dataDictionary);
                 string emailSubject = GenerateEmailSubject(model, dataDictionary);
 
-                var mailMessage = new MailMessage();
+                using var mailMessage = new MailMessage();
                 // The model's From address is used only when the template shows the From field and a
                 // value was entered; otherwise the SMTP settings address is used.
                 mailMessage.From = model.SelectedTemplateDefinition.DisplayOptions.EmailFromVisible && !string.IsNullOrEmpty(model.FromEmail) ? new MailAddress(model.FromEmail) : new MailAddress(model.SMTPSettings.FromEmailAddress);
@@ -379,14 +379,14 @@ namespace LorviNix.Utilities
                 if (model.SelectedTemplateDefinition.DisplayOptions.EmailCCVisible && !string.IsNullOrEmpty(model.CCEmail))
                 {
                     _log.Information("Outlook - CC Email: {Email}", model.CCEmail);
-                    string emailAddr = model.CCEmail.Replace(';', ',');
+                    string emailAddr = string.Join(",", model.CCEmail.Replace(';', ',').Split(',').Where(a => !string.IsNullOrWhiteSpace(a)));
                     mailMessage.CC.Add(emailAddr);
                 }
 
                 if (model.SelectedTemplateDefinition.DisplayOptions.EmailBCCVisible && !string.IsNullOrEmpty(model.BCCEmail))
                 {
                     _log.Information("Outlook - BCC Email: {Email}", model.BCCEmail);
-                    string emailAddr = model.BCCEmail.Replace(';', ',');
+                    string emailAddr = string.Join(",", model.BCCEmail.Replace(';', ',').Split(',').Where(a => !string.IsNullOrWhiteSpace(a)));
                     mailMessage.Bcc.Add(emailAddr);
                     // If in Tag Mode add the hard coded BCC address from XML Config file to the mail item
                     if (model.TAGMode)
@@ -400,7 +400,7 @@ namespace LorviNix.Utilities
                     if (model.SMTPSettings != null && !string.IsNullOrEmpty(model.SMTPSettings.BccEmailAddress))
                     {
                         _log.Information("Outlook - BCC Email from SMTP Settings: {Email}", model.SMTPSettings.BccEmailAddress);
-                        string emailAddr = model.SMTPSettings.BccEmailAddress.Replace(';', ',');
+                        string emailAddr = string.Join(",", model.SMTPSettings.BccEmailAddress.Replace(';', ',').Split(',').Where(a => !string.IsNullOrWhiteSpace(a)));
                         mailMessage.Bcc.Add(emailAddr);
                     }
                 }
@@ -418,8 +418,8 @@ namespace LorviNix.Utilities
                     {
                         pdfData.CopyTo(fileStream);
                         fileStream.Close();
-                        // These attachments open their files and keep them open, so the temp files
-                        // are not deleted on this path.
+                        // These attachments keep their files open until the message is disposed, after the
+                        // draft is opened, so the temp files are not deleted on this path.
                         Attachment attachment = new Attachment(fileName);
                         mailMessage.Attachments.Add(attachment);
                     }
