@@ -219,7 +219,7 @@ namespace LorviNix.Utilities
                     // separators and each part trimmed.
                     foreach (var ccAddress in model.CCEmail.Replace(';', ',').Split(new []{','}, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                     {
-                        Recipient newRecipient = recipients.Add(ccAddress.Trim());
+                        Recipient newRecipient = recipients.Add(ccAddress);
                         newRecipient.Type = (int)OlMailRecipientType.olCC;
                         newRecipient.Resolve();
                     }
@@ -232,7 +232,7 @@ namespace LorviNix.Utilities
                     _log.Information("Outlook - BCC Email: {Email}", model.BCCEmail);
                     foreach (var bccAddress in model.BCCEmail.Replace(';', ',').Split(new []{','}, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                     {
-                        Recipient newRecipient = recipients.Add(bccAddress.Trim());
+                        Recipient newRecipient = recipients.Add(bccAddress);
                         newRecipient.Type = (int)OlMailRecipientType.olBCC;
                         newRecipient.Resolve();
                     }
@@ -254,7 +254,7 @@ namespace LorviNix.Utilities
                         // the same way as CC.
                         foreach (var bccAddress in model.SMTPSettings.BccEmailAddress.Replace(';', ',').Split(new []{','}, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                         {
-                            Recipient newRecipient = recipients.Add(bccAddress.Trim());
+                            Recipient newRecipient = recipients.Add(bccAddress);
                             newRecipient.Type = (int)OlMailRecipientType.olBCC;
                             newRecipient.Resolve();
                         }
@@ -379,15 +379,13 @@ namespace LorviNix.Utilities
                 if (model.SelectedTemplateDefinition.DisplayOptions.EmailCCVisible && !string.IsNullOrEmpty(model.CCEmail))
                 {
                     _log.Information("Outlook - CC Email: {Email}", model.CCEmail);
-                    string emailAddr = string.Join(",", model.CCEmail.Replace(';', ',').Split(',').Where(a => !string.IsNullOrWhiteSpace(a)));
-                    mailMessage.CC.Add(emailAddr);
+                    mailMessage.CC.Add(string.Join(",", model.CCEmail.Replace(';', ',').Split(',').Where(a => !string.IsNullOrWhiteSpace(a))));
                 }
 
                 if (model.SelectedTemplateDefinition.DisplayOptions.EmailBCCVisible && !string.IsNullOrEmpty(model.BCCEmail))
                 {
                     _log.Information("Outlook - BCC Email: {Email}", model.BCCEmail);
-                    string emailAddr = string.Join(",", model.BCCEmail.Replace(';', ',').Split(',').Where(a => !string.IsNullOrWhiteSpace(a)));
-                    mailMessage.Bcc.Add(emailAddr);
+                    mailMessage.Bcc.Add(string.Join(",", model.BCCEmail.Replace(';', ',').Split(',').Where(a => !string.IsNullOrWhiteSpace(a))));
                     // If in Tag Mode add the hard coded BCC address from XML Config file to the mail item
                     if (model.TAGMode)
                     {
@@ -400,8 +398,7 @@ namespace LorviNix.Utilities
                     if (model.SMTPSettings != null && !string.IsNullOrEmpty(model.SMTPSettings.BccEmailAddress))
                     {
                         _log.Information("Outlook - BCC Email from SMTP Settings: {Email}", model.SMTPSettings.BccEmailAddress);
-                        string emailAddr = string.Join(",", model.SMTPSettings.BccEmailAddress.Replace(';', ',').Split(',').Where(a => !string.IsNullOrWhiteSpace(a)));
-                        mailMessage.Bcc.Add(emailAddr);
+                        mailMessage.Bcc.Add(string.Join(",", model.SMTPSettings.BccEmailAddress.Replace(';', ',').Split(',').Where(a => !string.IsNullOrWhiteSpace(a))));
                     }
                 }
 
@@ -420,16 +417,14 @@ namespace LorviNix.Utilities
                         fileStream.Close();
                         // These attachments keep their files open until the message is disposed, after the
                         // draft is opened, so the temp files are not deleted on this path.
-                        Attachment attachment = new Attachment(fileName);
-                        mailMessage.Attachments.Add(attachment);
+                        mailMessage.Attachments.Add(new Attachment(fileName));
                     }
                 }
 
                 if (!string.IsNullOrEmpty(wordDocFilePath))
                 {
                     _log.Information("Outlook - Attach Word Doc");
-                    Attachment attachment = new Attachment(wordDocFilePath);
-                    mailMessage.Attachments.Add(attachment);
+                    mailMessage.Attachments.Add(new Attachment(wordDocFilePath));
                 }
 
                 if (icsFiles.Any())
@@ -442,8 +437,7 @@ namespace LorviNix.Utilities
                         {
                             file.Key.CopyTo(fileStream);
                             fileStream.Close();
-                            Attachment attachment = new Attachment(fileName);
-                            mailMessage.Attachments.Add(attachment);
+                            mailMessage.Attachments.Add(new Attachment(fileName));
                         }
                     }
                 }
@@ -484,8 +478,7 @@ namespace LorviNix.Utilities
         private static string GenerateEmailTemplate(ItineraryGenerateOptions model, Dictionary<string, object> dataDictionary)
         {
             _log.Information("Email Common - Generate Template");
-            string email = TemplateGenerator.Generate(dataDictionary, model.SelectedTemplateDefinition.EmailTemplate);
-            return email;
+            return TemplateGenerator.Generate(dataDictionary, model.SelectedTemplateDefinition.EmailTemplate);
         }
 
         // Generate Email Subject
@@ -494,8 +487,7 @@ namespace LorviNix.Utilities
             _log.Information("Email Common - Generate Subject");
             // Line breaks and tabs are stripped because a subject must be one line, while template
             // output can span several.
-            var subject = TemplateGenerator.Generate(dataDictionary, model.SelectedTemplateDefinition.EmailSubjectTemplate).Replace("\n", "").Replace("\t", "");
-            return subject;
+            return TemplateGenerator.Generate(dataDictionary, model.SelectedTemplateDefinition.EmailSubjectTemplate).Replace("\n", "").Replace("\t", "");
         }
 
         // Generate Header and Footer
