@@ -268,7 +268,7 @@ namespace LorviNix.Utilities
                 int attachmentHtmlPosition = mailItem.HTMLBody.Length + 1;
                 // By-value attachments copy the file into the item, which is why each temp file
                 // can be deleted straight after Add.
-                int displayAsFile = (int)OlAttachmentType.olByValue;
+                int attachmentType = (int)OlAttachmentType.olByValue;
 
                 if (pdfData != null)
                 {
@@ -282,7 +282,7 @@ namespace LorviNix.Utilities
                         // The file is closed to flush it before Outlook reads it. The later
                         // dispose by using does nothing more.
                         fileStream.Close();
-                        mailItem.Attachments.Add(fileName, displayAsFile, attachmentHtmlPosition, Type.Missing);
+                        mailItem.Attachments.Add(fileName, attachmentType, attachmentHtmlPosition, Type.Missing);
                         attachmentHtmlPosition++;
 
                         // Clear memory and temp files
@@ -295,7 +295,7 @@ namespace LorviNix.Utilities
                     _log.Information("Outlook - Attach Word Doc");
                     // The Word file is deleted after attaching, so the path given must point to a
                     // copy this method may remove.
-                    mailItem.Attachments.Add(wordDocFilePath, displayAsFile, attachmentHtmlPosition, Type.Missing);
+                    mailItem.Attachments.Add(wordDocFilePath, attachmentType, attachmentHtmlPosition, Type.Missing);
                     attachmentHtmlPosition++;
 
                     // Clear memory and temp files
@@ -312,7 +312,7 @@ namespace LorviNix.Utilities
                         {
                             file.Key.CopyTo(fileStream);
                             fileStream.Close();
-                            mailItem.Attachments.Add(fileName, displayAsFile, attachmentHtmlPosition, Type.Missing);
+                            mailItem.Attachments.Add(fileName, attachmentType, attachmentHtmlPosition, Type.Missing);
                             attachmentHtmlPosition++;
 
                             // Clear memory and temp files
